@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class FootSensor : MonoBehaviour {
+
+	public ParkourController controller;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	/// <summary>
+	/// The most recently entered FootMatch becomes the controller's foot target.
+	/// </summary>
+	void OnTriggerEnter(Collider other)
+	{
+		FootMatch component = other.GetComponent<FootMatch>();
+		if(component != null)
+		{
+			controller.footMatch = component.gameObject.transform;
+			}
+		}
+
+	/// <summary>
+	/// Any FootMatch exit clears the target, even while another FootMatch still overlaps.
+	/// </summary>
+	void OnTriggerExit(Collider other)
+	{
+		FootMatch component = other.GetComponent<FootMatch>();
+		if(component != null)
+		{
+			controller.footMatch = null;
+		}
+		}
+}
