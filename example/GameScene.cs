@@ -1,4 +1,6 @@
 // The host's stand-in for the "Game" scene: the objects and references that the scripts read, built in code.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,8 +13,8 @@ public static class GameScene
 	public static LevelGenerator generator;
 	public static LevelIcon[] icons = new LevelIcon[6];
 	public static RectTransform[] panels;
-	public static Button playButton, pauseButton;
-	public static Button[] restartButtons;
+	// What the buttons' OnClick calls; the three restart buttons share a name.
+	public static List<(string name, Button button, Action press)> buttons;
 	// Set by a load; the next frame runs the new scene's Start.
 	public static bool fresh;
 
@@ -25,9 +27,9 @@ public static class GameScene
 		game.lblFPS = Ui<Text>(null, "FPS");
 		game.lblDist = Ui<Text>(null, "Distance");
 		game.lblBest = Ui<Text>(game.startPanel, "Best");
-		playButton = Ui<Button>(game.startPanel, "Play");
-		pauseButton = Ui<Button>(game.gamePanel, "Pause");
-		restartButtons = new[] { Ui<Button>(game.pausePanel, "Restart"), Ui<Button>(game.levelDonePanel, "Restart"), Ui<Button>(game.gameOverMenu, "Restart") };
+		buttons = new List<(string, Button, Action)> { ("play", Ui<Button>(game.startPanel, "Play"), game.Play), ("pause", Ui<Button>(game.gamePanel, "Pause"), game.Pause) };
+		foreach (RectTransform panel in new[] { game.pausePanel, game.levelDonePanel, game.gameOverMenu })
+			buttons.Add(("restart", Ui<Button>(panel, "Restart"), game.Restart));
 		for (int i = 0; i < icons.Length; i++)
 		{
 			LevelIcon icon = icons[i] = Ui<LevelIcon>(game.levelSelectPanel, "Level");
@@ -36,6 +38,7 @@ public static class GameScene
 			icon.lblNum.text = (i + 1).ToString();
 			icon.lockIcon = Ui<Image>(icon.transform, "Lock");
 			icon.lockIcon.gameObject.SetActive(false);
+			buttons.Add(("level " + (i + 1), icon.button, icon.Click));
 		}
 
 		GameObject body = new GameObject("Runner");

@@ -44,9 +44,14 @@ public static class Commands
 		}
 		else if (verb == "click")
 		{
-			string refused = Click(argument, words.Length > 2 ? words[2] : "");
-			if (refused != null)
-				return refused;
+			// A hidden or locked button takes no click.
+			string name = string.Join(" ", words.Skip(1));
+			var button = GameScene.buttons.Where(b => b.name == name).OrderBy(b => !Clickable(b.button)).FirstOrDefault();
+			if (button.button == null)
+				return "unknown button: " + name;
+			if (!Clickable(button.button))
+				return "the " + name + " button is hidden or locked";
+			button.press();
 			Frame();
 		}
 		else if (verb == "swipe" && (argument == "up" || argument == "down" || int.TryParse(argument, out count)))
@@ -66,41 +71,6 @@ public static class Commands
 		if (GameScene.fresh)
 			Frame();
 		return Line();
-	}
-
-	// As the buttons' OnClick would call them; a hidden or locked button takes no click.
-	static string Click(string target, string number)
-	{
-		GameController game = GameScene.controller;
-		Button button;
-		Action press;
-		int level;
-		if (target == "play")
-		{
-			button = GameScene.playButton;
-			press = game.Play;
-		}
-		else if (target == "pause")
-		{
-			button = GameScene.pauseButton;
-			press = game.Pause;
-		}
-		else if (target == "restart")
-		{
-			button = GameScene.restartButtons.FirstOrDefault(Clickable) ?? GameScene.restartButtons[0];
-			press = game.Restart;
-		}
-		else if (target == "level" && int.TryParse(number, out level) && level >= 1 && level <= GameScene.icons.Length)
-		{
-			button = GameScene.icons[level - 1].button;
-			press = GameScene.icons[level - 1].Click;
-		}
-		else
-			return "unknown button: " + (target + " " + number).Trim();
-		if (!Clickable(button))
-			return "the " + (target + " " + number).Trim() + " button is hidden or locked";
-		press();
-		return null;
 	}
 
 	static bool Clickable(Button button)

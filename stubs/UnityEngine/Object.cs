@@ -100,20 +100,7 @@ public class GameObject : Object
 
 	internal T[] GetComponents<T>() => components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
 
-	public void SetActive(bool value)
-	{
-		activeSelf = value;
-		if (activeInHierarchy)
-			WakeAll();
-	}
-
-	void WakeAll()
-	{
-		Array.ForEach(components.ToArray(), c => c.Wake());
-		foreach (Transform child in transform.children.ToArray())
-			if (child.gameObject.activeSelf)
-				child.gameObject.WakeAll();
-	}
+	public void SetActive(bool value) => activeSelf = value;
 
 	public void SendMessage(string methodName, object value = null)
 	{

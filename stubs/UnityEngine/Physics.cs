@@ -66,7 +66,7 @@ public static class LayerMask
 
 public static class Physics
 {
-	internal const float skin = 0.01f;
+	internal const float skin = 0.05f;
 	internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 	internal static List<Collider> Live() => new List<Collider>(Object.FindObjectsOfType<Collider>()).FindAll(c => c.enabled);
