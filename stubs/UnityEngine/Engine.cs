@@ -23,10 +23,11 @@ public static class Host
 	// Asked for during a frame, the load waits for the frame's end.
 	internal static void LoadLevel(string scene)
 	{
-		pendingScene = scene;
 		if (inFrame)
+		{
+			pendingScene = scene;
 			return;
-		pendingScene = null;
+		}
 		foreach (GameObject go in GameObject.all.ToArray())
 			go.Destroy();
 		Physics.touching.Clear();
@@ -58,8 +59,10 @@ public static class Host
 		step();
 		Physics.SendTriggers();
 		inFrame = false;
-		if (pendingScene != null)
-			LoadLevel(pendingScene);
+		string scene = pendingScene;
+		pendingScene = null;
+		if (scene != null)
+			LoadLevel(scene);
 	}
 }
 

@@ -36,9 +36,10 @@ public class CharacterController : Collider
 			Vector3 min = Min(), max = Max();
 			foreach (Collider other in Physics.Live())
 			{
-				if (other.isTrigger || other == this || !Physics.Overlap(min, max, other.Min(), other.Max(), axis, Physics.skin))
+				Vector3 otherMin = other.Min(), otherMax = other.Max();
+				if (other.isTrigger || other == this || !Physics.Overlap(min, max, otherMin, otherMax, axis, Physics.skin))
 					continue;
-				float ahead = other.Min()[axis] - max[axis], behind = min[axis] - other.Max()[axis];
+				float ahead = otherMin[axis] - max[axis], behind = min[axis] - otherMax[axis];
 				if (d > 0 && ahead > -Physics.skin)
 					d = Mathf.Min(d, Mathf.Max(ahead, 0));
 				if (d < 0 && behind > -Physics.skin)
