@@ -256,26 +256,26 @@ public class ParkourController : MonoBehaviour
 	/// </summary>
 	public void CheckInAir()
 	{
-		bool inAir = true;
+		bool grounded = true;
 		Vector3 p = characterController.transform.position+characterController.center;
 		RaycastHit hit;
 		int layerMask = ~(1 << LayerMask.NameToLayer("Sensor"));
 		if(Physics.Raycast(p,Vector3.down, out hit, 100,layerMask))
 		{
 			Debug.DrawLine(p,hit.point,Color.red);
-			float childHeight = 0.5f+characterController.height/2;
-			if(hit.distance<childHeight)
+			float groundReach = 0.5f+characterController.height/2;
+			if(hit.distance<groundReach)
 			{
-				inAir = true;
+				grounded = true;
 			}
 			else{
-				inAir = false;
+				grounded = false;
 				}
 		}
 		else{
-			inAir = false;
+			grounded = false;
 		}
-		if(!inAir)
+		if(!grounded)
 		{
 			animator.SetBool("Fall",true);
 			falling = true;
