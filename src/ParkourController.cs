@@ -103,13 +103,12 @@ public class ParkourController : MonoBehaviour
 				running = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				// minY holds the highest of head and feet and maxY the lowest. Height is their
-				// span plus 0.15, e.g. 1.7 and 0.1 give 1.75.
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
+				// Height is the span of head and feet plus 0.15, e.g. 1.7 and 0.1 give 1.75.
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
 				// The centre moves 10% per frame toward the body midpoint; plain jumps use 50%.
-				float ypos = 0.9f*characterController.center.y+0.1f*(((minY+maxY)/2)-transform.position.y);
+				float ypos = 0.9f*characterController.center.y+0.1f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 				animator.SetBool("Fall",false);
@@ -144,10 +143,10 @@ public class ParkourController : MonoBehaviour
 				running = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
-				float ypos = 0.5f*characterController.center.y+0.5f*(((minY+maxY)/2)-transform.position.y);
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
+				float ypos = 0.5f*characterController.center.y+0.5f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 				// Each move's bool is cleared once its state plays, so one swipe starts one move.
@@ -158,10 +157,10 @@ public class ParkourController : MonoBehaviour
 				running = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
-				float ypos = 0.9f*characterController.center.y+0.1f*(((minY+maxY)/2)-transform.position.y);
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
+				float ypos = 0.9f*characterController.center.y+0.1f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 				// Tops up forward motion so the body keeps pace with the animation's Velocity.
@@ -183,10 +182,10 @@ public class ParkourController : MonoBehaviour
 				characterController.enabled = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
-				float ypos = 0.9f*characterController.center.y+0.1f*(((minY+maxY)/2)-transform.position.y);
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
+				float ypos = 0.9f*characterController.center.y+0.1f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 				animator.SetBool("JumpUp",false);
@@ -207,10 +206,10 @@ public class ParkourController : MonoBehaviour
 				running = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
-				float ypos = 0.9f*characterController.center.y+0.1f*(((minY+maxY)/2)-transform.position.y);
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
+				float ypos = 0.9f*characterController.center.y+0.1f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 
@@ -221,10 +220,10 @@ public class ParkourController : MonoBehaviour
 				running = false;
 				float lowY = leftFoot.position.y;
 				float highY = head.position.y;
-				float minY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
-				float maxY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
-				float height = minY-maxY+0.15f;
-				float ypos = 0.9f*characterController.center.y+0.1f*(((minY+maxY)/2)-transform.position.y);
+				float topY = Mathf.Max(Mathf.Max(lowY,highY),rightFoot.position.y);
+				float bottomY = Mathf.Min(Mathf.Min(lowY,highY),rightFoot.position.y);
+				float height = topY-bottomY+0.15f;
+				float ypos = 0.9f*characterController.center.y+0.1f*(((topY+bottomY)/2)-transform.position.y);
 				characterController.height = height;
 				characterController.center = new Vector3(0,ypos,0);
 
