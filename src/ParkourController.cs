@@ -167,10 +167,7 @@ public class ParkourController : MonoBehaviour
 				float vel = animator.GetFloat("Velocity");
 				if(vel>characterController.velocity.z)
 				{
-					float dx = 0;
-					float dy = 0;
-					float dz = (vel-characterController.velocity.z)*Time.deltaTime;
-					characterController.Move(new Vector3(dx,dy,dz));
+					characterController.Move(new Vector3(0,0,(vel-characterController.velocity.z)*Time.deltaTime));
 				}
 				animator.SetBool("JumpFront",false);
 			}
@@ -233,10 +230,7 @@ public class ParkourController : MonoBehaviour
 					animator.MatchTarget(handMatchLow.position,handMatchLow.rotation,AvatarTarget.RightHand,new MatchTargetWeightMask(new Vector3(1,1,1),0), animator.GetFloat("HandMatchStart"),animator.GetFloat("HandMatchEnd"));
 				}
 			}
-			// Speed is always set to 1.
-			float speedMax = 1;
-			float speed = speedMax;
-			animator.SetFloat("Speed",speed);
+			animator.SetFloat("Speed",1);
 		}
 		if(characterController.enabled)
 		{
