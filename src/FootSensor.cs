@@ -18,10 +18,10 @@ public class FootSensor : MonoBehaviour {
 	/// </summary>
 	void OnTriggerEnter(Collider other)
 	{
-		FootMatch component = other.GetComponent<FootMatch>();
-		if(component != null)
+		FootMatch match = other.GetComponent<FootMatch>();
+		if(match != null)
 		{
-			controller.footMatch = component.gameObject.transform;
+			controller.footMatch = match.gameObject.transform;
 			}
 		}
 
@@ -30,8 +30,8 @@ public class FootSensor : MonoBehaviour {
 	/// </summary>
 	void OnTriggerExit(Collider other)
 	{
-		FootMatch component = other.GetComponent<FootMatch>();
-		if(component != null)
+		FootMatch match = other.GetComponent<FootMatch>();
+		if(match != null)
 		{
 			controller.footMatch = null;
 		}
